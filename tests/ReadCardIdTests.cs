@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.IO;
 using Comm;
-using IdXingZhongxing;
 using Xunit;
 
 namespace IdXingZhongxing.Tests
