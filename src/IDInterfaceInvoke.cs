@@ -62,18 +62,19 @@ namespace IdXingZhongxing
                                             bytes =System.IO.File.ReadAllBytes(IDmasssage.PhotoFileName);
                                             System.IO.File.Delete(IDmasssage.PhotoFileName);
                                         }
-                                        // Only the exact value "男" maps to 1; any other value,
-                                        // including null or an empty string, maps to 0.
-                                        short uSex = IDmasssage.Sex == "男" ? (short)1 : (short)0;
+                                        // Sex comes in code format: only the code "1" (a man) maps
+                                        // to 1; any other value, including null or an empty string,
+                                        // maps to 0.
+                                        short uSex = IDmasssage.Sex == "1" ? (short)1 : (short)0;
 
                                         ID_Message.Add("Name", IDmasssage.Name);
                                         ID_Message.Add("Sex",uSex);
                                         ID_Message.Add("CertNo", IDmasssage.IDCardNo);
-                                        // Born is parsed, formatted as yyyy-MM-dd and parsed
-                                        // again, so only the date part is kept and the time is
-                                        // midnight; a value DateTime.Parse rejects throws here and
-                                        // surfaces through the catch as a plain Exception.
-                                        DateTime Birthday = DateTime.Parse(DateTime.Parse(IDmasssage.Born).ToString("yyyy-MM-dd"));
+                                        // Born comes in code format, yyyyMMdd; it is turned into
+                                        // yyyy-MM-dd and parsed, so the time is midnight; a value
+                                        // DateTime.Parse rejects throws here and surfaces through
+                                        // the catch as a plain Exception.
+                                        DateTime Birthday = DateTime.Parse(ConvertDate(IDmasssage.Born, 1));
                                         ID_Message.Add("Birthday", Birthday);
                                         ID_Message.Add("Address",IDmasssage.Address);
                                         ID_Message.Add("Photo", bytes);

@@ -3,7 +3,8 @@
  * It opens serial ports 1 to 16 and USB ports 1001 to 1016. A card lies on the reader while the
  * file idcard.txt is in the working directory: UTF-8 lines Key=Value with the keys Name, Sex, Born,
  * Address, IDCardNo and Photo, the path of an image that is handed over as <IDCardNo>.bmp in the
- * photo path. Every call returns 0 on success.
+ * photo path. Values are handed over as written, so Sex and Born hold the code format (Sex 1 or 2,
+ * Born yyyyMMdd). Every call returns 0 on success.
  */
 #include <stdio.h>
 #include <string.h>

@@ -32,7 +32,7 @@ namespace IdXingZhongxing.Tests
         public void ReadsAMansCardWithPhoto()
         {
             File.WriteAllBytes("photo.bmp", PhotoBytes);
-            LayCard("Name=张三", "Sex=男", "Born=1990-01-05", "Address=北京市东城区1号", "IDCardNo=11010119900105001X", "Photo=photo.bmp");
+            LayCard("Name=张三", "Sex=1", "Born=19900105", "Address=北京市东城区1号", "IDCardNo=11010119900105001X", "Photo=photo.bmp");
             Hashtable ht;
 
             Assert.Equal("Success", new IDInterfaceInvoke().ReadCardId("1", out ht));
@@ -49,7 +49,7 @@ namespace IdXingZhongxing.Tests
         [Fact]
         public void WomansCardWithoutPhotoReadsOverSerialPort()
         {
-            LayCard("Name=李四", "Sex=女", "Born=1985-12-31", "Address=上海市", "IDCardNo=310101198512310028");
+            LayCard("Name=李四", "Sex=2", "Born=19851231", "Address=上海市", "IDCardNo=310101198512310028");
             Hashtable ht;
             ShengTypes.Hardface = "COM";
             try
@@ -70,14 +70,14 @@ namespace IdXingZhongxing.Tests
         {
             Assert.Equal("找卡失败", Fails("1"));
 
-            LayCard("Name=张三", "Sex=男", "Born=1990-01-05", "IDCardNo=11010119900105001X");
+            LayCard("Name=张三", "Sex=1", "Born=19900105", "IDCardNo=11010119900105001X");
             Assert.Equal("打开端口失败", Fails("99"));
             Assert.Equal("打开端口失败", Fails("USB1"));
 
-            LayCard("Sex=男", "Born=1990-01-05", "IDCardNo=11010119900105001X");
+            LayCard("Sex=1", "Born=19900105", "IDCardNo=11010119900105001X");
             Assert.Equal("读取身份证的基本信息失败", Fails("1"));
 
-            LayCard("Name=张三", "Sex=男", "Born=19900105x", "IDCardNo=11010119900105001X");
+            LayCard("Name=张三", "Sex=1", "Born=19901332", "IDCardNo=11010119900105001X");
             Fails("1");
         }
     }
