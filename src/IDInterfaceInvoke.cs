@@ -23,7 +23,7 @@ namespace IdXingZhongxing
             Hashtable ID_Message = new Hashtable();
             byte[] snr = new byte[4];
             byte[] cardSn = new byte[8];
-            IXinZhongXin.IDCardData IDmasssage = new IXinZhongXin.IDCardData();
+            IXinZhongXin.IDCardData cardData = new IXinZhongXin.IDCardData();
             try
             {
                 // The photo path, type, naming, and the sex, nation, born and validity formats are
@@ -51,32 +51,32 @@ namespace IdXingZhongxing
                                 if( IXinZhongXin.Syn_SelectIDCard(fd, ref cardSn[0], 0)==0)
                                 {
                                     ////读取卡中身份证信息
-                                    if (IXinZhongXin.Syn_ReadMsg(fd, 0, ref IDmasssage) == 0)
+                                    if (IXinZhongXin.Syn_ReadMsg(fd, 0, ref cardData) == 0)
                                     {
                                         byte[] bytes = null;
-                                        if (!string.IsNullOrEmpty(IDmasssage.PhotoFileName))
+                                        if (!string.IsNullOrEmpty(cardData.PhotoFileName))
                                         {
                                             // The photo file is read into memory and then deleted,
                                             // so Photo carries the only copy; when no file name is
                                             // returned Photo stays null.
-                                            bytes =System.IO.File.ReadAllBytes(IDmasssage.PhotoFileName);
-                                            System.IO.File.Delete(IDmasssage.PhotoFileName);
+                                            bytes =System.IO.File.ReadAllBytes(cardData.PhotoFileName);
+                                            System.IO.File.Delete(cardData.PhotoFileName);
                                         }
                                         // Sex comes in code format: only the code "1" (a man) maps
                                         // to 1; any other value, including null or an empty string,
                                         // maps to 0.
-                                        short uSex = IDmasssage.Sex == "1" ? (short)1 : (short)0;
+                                        short uSex = cardData.Sex == "1" ? (short)1 : (short)0;
 
-                                        ID_Message.Add("Name", IDmasssage.Name);
+                                        ID_Message.Add("Name", cardData.Name);
                                         ID_Message.Add("Sex",uSex);
-                                        ID_Message.Add("CertNo", IDmasssage.IDCardNo);
+                                        ID_Message.Add("CertNo", cardData.IDCardNo);
                                         // Born comes in code format, yyyyMMdd; it is turned into
                                         // yyyy-MM-dd and parsed, so the time is midnight; a value
                                         // DateTime.Parse rejects throws here and surfaces through
                                         // the catch as a plain Exception.
-                                        DateTime Birthday = DateTime.Parse(ConvertDate(IDmasssage.Born, 1));
+                                        DateTime Birthday = DateTime.Parse(ConvertDate(cardData.Born, 1));
                                         ID_Message.Add("Birthday", Birthday);
-                                        ID_Message.Add("Address",IDmasssage.Address);
+                                        ID_Message.Add("Address",cardData.Address);
                                         ID_Message.Add("Photo", bytes);
                                         ht = ID_Message;
                                         IXinZhongXin.Syn_ClosePort(fd);
