@@ -15,7 +15,7 @@ namespace IdXingZhongxing
         public  string ReadCardId( string port,out Hashtable ht)
         {
          
-            byte[] pBufAppmsg = new byte[255];
+            byte[] photoPath = new byte[255];
             
             Idport id = new Idport();
 
@@ -28,7 +28,7 @@ namespace IdXingZhongxing
             {
                 // The photo path, type, naming, and the sex, nation, born and validity formats are
                 // set before the port is opened, so they apply to the read below.
-                IXinZhongXin.Syn_SetPhotoPath(IXinZhongXin.PATH_MODE.PATH_MODE_OLD, ref pBufAppmsg[0]);
+                IXinZhongXin.Syn_SetPhotoPath(IXinZhongXin.PATH_MODE.PATH_MODE_OLD, ref photoPath[0]);
                 IXinZhongXin.Syn_SetPhotoType(0);
                 IXinZhongXin.Syn_SetPhotoName(IXinZhongXin.NAME_RULE.NAME_RULE_SFZHM);
 
