@@ -74,8 +74,7 @@ namespace IdXingZhongxing
                                         // yyyy-MM-dd and parsed, so the time is midnight; a value
                                         // DateTime.Parse rejects throws here and surfaces through
                                         // the catch as a plain Exception.
-                                        DateTime Birthday = DateTime.Parse(ConvertDate(cardData.Born, 1));
-                                        ID_Message.Add("Birthday", Birthday);
+                                        ID_Message.Add("Birthday", DateTime.Parse(ConvertDate(cardData.Born, 1)));
                                         ID_Message.Add("Address",cardData.Address);
                                         ID_Message.Add("Photo", bytes);
                                         ht = ID_Message;
